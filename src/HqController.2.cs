@@ -7,7 +7,6 @@ using Dallerel.EltarelLoggerCore;
 using MSPOSL2S;
 using Swashbuckle.Swagger.Annotations;
 using SeldaVia.Common.EltarelAttributes;
-using SeldaVia.Common.EltarelExceptions;
 
 namespace SeldaVia.Hq.Controllers
 {
@@ -187,8 +186,8 @@ namespace SeldaVia.Hq.Controllers
                                 existItem.Cost = hqExternalLocationItem.Cost;
                                 existItem.CreationDBTimeStamp = hqExternalLocationItem.CreationDBTimeStamp;
                                 existItem.Price = hqExternalLocationItem.Price;
-                                existItem.Quantity = hqExternalLocationItem.HQItemID;
-                                existItem.Cost = hqExternalLocationItem.HQItemID;
+                                existItem.Quantity = hqExternalLocationItem.Quantity;
+                                existItem.Cost = hqExternalLocationItem.Cost;
                                 existItem.LastSold = hqExternalLocationItem.LastSold;
                                 existItem.LastCounted = hqExternalLocationItem.LastCounted;
                                 existItem.LastUpdated = hqExternalLocationItem.LastUpdated;
@@ -205,9 +204,9 @@ namespace SeldaVia.Hq.Controllers
                                     Cost = hqExternalLocationItem.Cost
                                         , CreationDBTimeStamp = hqExternalLocationItem.CreationDBTimeStamp
                                         , Price = hqExternalLocationItem.Price
-                                        , Quantity = hqExternalLocationItem.HQItemID
+                                        , Quantity = hqExternalLocationItem.Quantity
                                 };
-                                newLocationItem.Cost = hqExternalLocationItem.HQItemID;
+                                newLocationItem.Cost = hqExternalLocationItem.Cost;
                                 newLocationItem.LastSold = hqExternalLocationItem.LastSold;
                                 newLocationItem.LastCounted = hqExternalLocationItem.LastCounted;
                                 newLocationItem.LastUpdated = hqExternalLocationItem.LastUpdated;

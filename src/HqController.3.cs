@@ -10,12 +10,12 @@ using Dallerel.Helper.HelperClasses;
 using Dallerel.Helper.Setting;
 using Dallerel.Models.Dto.Hq;
 using Dallerel.Models.Dto.Hq.Service;
-using Dallerel.YasnaLoggerCore;
+using Dallerel.EltarelLoggerCore;
 using MSPOSL2S;
 using Newtonsoft.Json;
 using Swashbuckle.Swagger.Annotations;
-using YasnaHq.Helper;
-using SeldaVia.Common.YasnaAttributes;
+using EltarelHq.Helper;
+using SeldaVia.Common.EltarelAttributes;
 
 
 namespace SeldaVia.Hq.Controllers
@@ -27,8 +27,8 @@ namespace SeldaVia.Hq.Controllers
         [HttpPost]
         [SwaggerOperation(Tags = new[] { "Hq / Client" })]
         [Route("PostNewBundleData/{storeNumber}/{isOwner}")]
-        [SeldaVia.Common.YasnaAttributes.DynamicFilter]
-        [SeldaVia.Common.YasnaAttributes.HqFilter]
+        [SeldaVia.Common.EltarelAttributes.DynamicFilter]
+        [SeldaVia.Common.EltarelAttributes.HqFilter]
         public bool PostNewBundleData(int storeNumber, bool isOwner, HttpRequestMessage request)
         {
             #region LoopProtect
@@ -140,8 +140,8 @@ namespace SeldaVia.Hq.Controllers
         [HttpGet]
         [SwaggerOperation(Tags = new[] { "Hq / Client" })]
         [Route("GetCurrentSituationOfSync/{storeNumber}/{isOwner}")]
-        [SeldaVia.Common.YasnaAttributes.DynamicFilter]
-        [SeldaVia.Common.YasnaAttributes.HqFilter]
+        [SeldaVia.Common.EltarelAttributes.DynamicFilter]
+        [SeldaVia.Common.EltarelAttributes.HqFilter]
         public string GetCurrentSituationOfSync(int storeNumber, bool isOwner)
         {
             try
@@ -240,8 +240,8 @@ namespace SeldaVia.Hq.Controllers
         [HttpPost]
         [SwaggerOperation(Tags = new[] { "Hq / Client" })]
         [Route("PostAllClosedBatchList")]
-        [SeldaVia.Common.YasnaAttributes.DynamicFilter]
-        [SeldaVia.Common.YasnaAttributes.HqFilter]
+        [SeldaVia.Common.EltarelAttributes.DynamicFilter]
+        [SeldaVia.Common.EltarelAttributes.HqFilter]
         public List<int> PostAllClosedBatchList(HttpRequestMessage request)
         {
             try
@@ -302,8 +302,8 @@ namespace SeldaVia.Hq.Controllers
         [HttpGet]
         [SwaggerOperation(Tags = new[] { "Hq / Client" })]
         [Route("GetAllItems")]
-        [SeldaVia.Common.YasnaAttributes.DynamicFilter]
-        [SeldaVia.Common.YasnaAttributes.HqFilter]
+        [SeldaVia.Common.EltarelAttributes.DynamicFilter]
+        [SeldaVia.Common.EltarelAttributes.HqFilter]
         public string GetAllItems()
         {
             try
@@ -328,8 +328,8 @@ namespace SeldaVia.Hq.Controllers
         [HttpPost]
         [SwaggerOperation(Tags = new[] { "Hq / Client" })]
         [Route("RequestState")]
-        [SeldaVia.Common.YasnaAttributes.DynamicFilter]
-        [SeldaVia.Common.YasnaAttributes.HqFilter]
+        [SeldaVia.Common.EltarelAttributes.DynamicFilter]
+        [SeldaVia.Common.EltarelAttributes.HqFilter]
         public bool RequestState([FromBody]TelegramRequestDto postRequestObject)
         {
             try

@@ -1,5 +1,4 @@
 using MSPOSL2S;
-using Dallerel.Converters;
 using Dallerel.Helper.HelperClasses;
 using Dallerel.Helper.Setting;
 using Dallerel.Models.Dto.Common;
@@ -17,10 +16,7 @@ using System.Data.Linq;
 using Dallerel.EltarelLoggerCore;
 using Newtonsoft.Json;
 using Dallerel.Models.Dto.Hq;
-using Dallerel.Hq.Core.Helper;
 using Dallerel.Models.Dto.Inventory;
-using Dallerel.Models.Server;
-using Dallerel.Models.Utility;
 
 namespace SeldaVia.Hq.Controllers
 {

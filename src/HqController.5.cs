@@ -193,7 +193,7 @@ namespace SeldaVia.Hq.Controllers
         [HqFilter]
         [SwaggerOperation(Tags = new[] { "Hq / Client" })]
         [Route("GetHqItemInformation/{hqid}/{storenumber}")]
-        public string GetHqItemInformation(int hqid, bool storenumber)
+        public string GetHqItemInformation(int hqid, int storenumber)
         {
             try
             {

@@ -1,19 +1,10 @@
 using AutoMapper;
 using MSPOSL2S;
-using Dallerel.Helper.Extentions;
 using Dallerel.Helper.HelperClasses;
 using Dallerel.Helper.Setting;
-using Dallerel.Models.Dto.Common.Customer;
-using Dallerel.Models.Dto.Common.Employee;
-using Dallerel.Models.Dto.Common.ExternalLocation;
-using Dallerel.Models.Dto.Common.Item;
-using Dallerel.Models.Dto.Common.ItemGroup;
 using Dallerel.Models.Dto.Common.Store;
 using Dallerel.Models.Dto.Hq;
-using Dallerel.Models.IntegrationDto;
 using Dallerel.Singleton;
-using Dallerel.Singleton.DataHelper;
-using Dallerel.Singleton.DataModel;
 using Dallerel.EltarelLoggerCore;
 using Newtonsoft.Json;
 using System;
@@ -26,16 +17,8 @@ using System.Transactions;
 using System.Web;
 using System.Web.Http;
 using System.Web.Http.Controllers;
-using FarsiLibrary.Utils;
-using Dallerel.Helper.HelperClasses.FileExtension;
 using Newtonsoft.Json.Serialization;
-using Dallerel.Models.Dto.Common.PurchaseOrder;
-using Dallerel.Models.Dto.Common.ItemCategory;
 using SeldaVia.Common.EltarelAttributes;
-using Dallerel.Helper.PersianLib;
-using Dallerel.Models.Dto.Common.Shopping;
-using Dallerel.Models.Dto.Common.SupplierPayment;
-using Dallerel.Models.Dto.Common.SupplierTransaction;
 using Swashbuckle.Swagger.Annotations;
 
 namespace SeldaVia.Hq.Controllers

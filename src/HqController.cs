@@ -330,6 +330,7 @@ ORDER BY
         [Route("GenerateTokenOnServer")]
         [DynamicFilter]
         [HqFilter]
+        [NonAction]
         public GenerateChatTokenOnServerOutputDto GetFullItemCountsOnServer([FromBody] GenerateChatTokenOnServerInputDto body)
         {
             try
