@@ -37,7 +37,7 @@ namespace Hq.Tests
         [InlineData("RecChangeRequest308OnServer", "308", "Item receipt change request", "{StoreNumber:2,RecChangeRequestList:[{Number:'R1'}]}", 0, "[0].Number", "R1")]
         [InlineData("RefChangeRequest309OnServer", "309", "Item refund change request", "{StoreNumber:3,RefChangeRequestList:[{Number:'F1'}]}", 0, "[0].Number", "F1")]
         [InlineData("StoreTransfer701OnServer", "701", "Store transfer", "{StoreNumber:2,StoreTransferList:[{ItemLookupCode:'A1'}],TransferDescription:'move',TransferDateTime:'2024-01-02T00:00:00'}", 0, "TransferDescription", "move")]
-        public void Command_reaches_its_branches_with_code_and_parameters(string path, string code, string title, string body, int repeatMinute, string parameter, string expected)
+        public void CommandReachesItsBranchesWithCodeAndParameters(string path, string code, string title, string body, int repeatMinute, string parameter, string expected)
         {
             using (var hq = new HqServer())
             {
@@ -65,7 +65,7 @@ namespace Hq.Tests
         [Theory]
         [InlineData("SendExcelItemReceipt101OnServer", "101", "Excel item receipt")]
         [InlineData("SendExcelItemPurchase102OnServer", "102", "Excel item purchase")]
-        public void Excel_sheet_goes_to_each_store_with_its_rows(string path, string code, string title)
+        public void ExcelSheetGoesToEachStoreWithItsRows(string path, string code, string title)
         {
             using (var hq = new HqServer())
             {
@@ -86,7 +86,7 @@ namespace Hq.Tests
         }
 
         [Fact]
-        public void Items_carry_the_callers_employee_id_and_all_stores_means_every_branch_but_head_office()
+        public void ItemsCarryTheCallersEmployeeIdAndAllStoresMeansEveryBranchButHeadOffice()
         {
             using (var hq = new HqServer())
             {
@@ -116,7 +116,7 @@ namespace Hq.Tests
         [InlineData("ExecuteQueryOnServer", "{Branches:[2,3],Query:''}")]
         [InlineData("SendExcelItemReceipt101OnServer", "{FileContent64:'NOSTORE'}")]
         [InlineData("SendExcelItemPurchase102OnServer", "{FileContent64:'NOSTORE'}")]
-        public void Nothing_to_send_queues_nothing_and_fails(string path, string body)
+        public void NothingToSendQueuesNothingAndFails(string path, string body)
         {
             using (var hq = new HqServer())
             {

@@ -27,7 +27,7 @@ namespace Hq.Tests
         private static bool PostBundle(HqServer hq, bool isOwner) => HqServer.Read<bool>(hq.Post($"PostNewBundleData/5/{isOwner}", HqServer.Zip(Bundle)));
 
         [Theory, InlineData(true), InlineData(false)]
-        public void NewBundle_IsStoredOnce_AndSituationAnswersTheHighest(bool isOwner)
+        public void NewBundleIsStoredOnceAndSituationAnswersTheHighest(bool isOwner)
         {
             using (var hq = new HqServer())
             {
@@ -47,7 +47,7 @@ namespace Hq.Tests
         }
 
         [Fact]
-        public void BusyStore_GetsAnEmptyClosedList_AndAFailedImportClearsTheFlag()
+        public void BusyStoreGetsAnEmptyClosedListAndAFailedImportClearsTheFlag()
         {
             using (var hq = new HqServer())
             {
@@ -71,7 +71,7 @@ namespace Hq.Tests
         }
 
         [Fact]
-        public void ClosedBatchList_AnswersUnapprovedBatchesWithoutRepeats()
+        public void ClosedBatchListAnswersUnapprovedBatchesWithoutRepeats()
         {
             using (var hq = new HqServer())
             {
@@ -81,7 +81,7 @@ namespace Hq.Tests
         }
 
         [Theory, InlineData(true), InlineData(false)]
-        public void BatchBundle_IsStoredAndApproved(bool isOwner)
+        public void BatchBundleIsStoredAndApproved(bool isOwner)
         {
             using (var hq = new HqServer())
             {
