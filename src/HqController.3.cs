@@ -35,16 +35,20 @@ namespace SeldaVia.Hq.Controllers
 
             // A store marked busy is rejected, so a client that retries while its previous bundle
             // is still being processed cannot start a second concurrent import for the same store.
+            // TryUpdate and TryAdd check and mark the store in one step, so two posts arriving
+            // together cannot both pass.
             if (_busyOnSaleData.ContainsKey(storeNumber))
             {
                 var status = false;
 
                 if (_busyOnSaleData.TryGetValue(storeNumber, out status))
                 {
-                    if (status)
+                    if (status || !_busyOnSaleData.TryUpdate(storeNumber, true, false))
                         throw new Exception("Already busy on Store:" + storeNumber);
                 }
             }
+            else if (!_busyOnSaleData.TryAdd(storeNumber, true))
+                throw new Exception("Already busy on Store:" + storeNumber);
 
             #endregion
 
@@ -60,7 +64,7 @@ namespace SeldaVia.Hq.Controllers
                 }
                 else
                 {
-                    _busyOnSaleData.Add(storeNumber, true);
+                    _busyOnSaleData.TryAdd(storeNumber, true);
                 }
 
                 #endregion

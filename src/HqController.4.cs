@@ -566,7 +566,7 @@ from dbo.Item i1
                                 UseKitComponentCost = true,
                                 UseKitComponentPrice = true,
                                 BarcodeType = 0,
-                                ChangeSrc = storeNumber <= 0 ? SharedObjects.StoreNumber : storeNumber,
+                                ChangeSrc = storeNumber,
                                 Content = "",
                                 UsuallyShip = "",
                                 BarcodePriceEmbeddedFormat = "",

@@ -8,6 +8,7 @@ using Dallerel.Singleton;
 using Dallerel.EltarelLoggerCore;
 using Newtonsoft.Json;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data.Linq;
 using System.Linq;
@@ -96,7 +97,7 @@ namespace SeldaVia.Hq.Controllers
                             ItemID = itemReceiptDetailDto.HqItemId,
                             ItemNewPrice = itemReceiptDetailDto.ItemNewPrice,
                             ItemReceiptID = itemReceiptHeader.Id,
-                            PurchaseOrderEntryID = itemReceiptHeader.PurchaseOrderID,
+                            PurchaseOrderEntryID = itemReceiptDetailDto.PurchaseOrderEntryID,
                             SupplierListID = itemReceiptDetailDto.SupplierListID
                         };
                         _dataContext.ItemReceiptEntry.InsertOnSubmit(itemReceiptEntry);
@@ -206,7 +207,7 @@ namespace SeldaVia.Hq.Controllers
                         ItemRefundCost = itemRefundDetailDto.ItemRefundCost,
                         ItemID = itemRefundDetailDto.HqItemId,
                         ItemRefundID = itemRefundHeader.Id,
-                        PurchaseOrderEntryID = itemRefundHeader.PurchaseOrderID,
+                        PurchaseOrderEntryID = itemRefundDetailDto.PurchaseOrderEntryID,
                         SupplierListID = itemRefundDetailDto.SupplierListID
                     };
                     _dataContext.ItemRefundEntry.InsertOnSubmit(itemRefundEntry);
@@ -248,7 +249,7 @@ namespace SeldaVia.Hq.Controllers
         }
 
 
-        private static readonly Dictionary<int, bool> _busyOnSaleData = new Dictionary<int, bool>();
+        private static readonly ConcurrentDictionary<int, bool> _busyOnSaleData = new ConcurrentDictionary<int, bool>();
 
         /// <summary>
         /// Registers a branch at head office. isOwner decides whether the new store row is marked

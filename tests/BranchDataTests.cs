@@ -169,21 +169,21 @@ namespace Hq.Tests
         {
             using (var hq = new HqServer())
             {
-                var receipt = HqServer.Zip(JsonConvert.SerializeObject(new { LocalId = 7, ChangeSrc = 2, Number = "R7", Rows = new[] { new { HqItemId = 1, Quantity = 3.0, ChangeSrc = 2 } } }));
+                var receipt = HqServer.Zip(JsonConvert.SerializeObject(new { LocalId = 7, ChangeSrc = 2, Number = "R7", PurchaseOrderID = 40, Rows = new[] { new { HqItemId = 1, Quantity = 3.0, ChangeSrc = 2, PurchaseOrderEntryID = 41 } } }));
                 var receiptId = HqServer.Read<int>(hq.Post("PostItemReceipt", receipt));
                 Assert.Equal(receiptId, HqServer.Read<int>(hq.Post("PostItemReceipt", receipt)));
 
-                var refund = HqServer.Zip(JsonConvert.SerializeObject(new { LocalId = 7, ChangeSrc = 2, Rows = new[] { new { HqItemId = 1, Quantity = 2.0 } } }));
+                var refund = HqServer.Zip(JsonConvert.SerializeObject(new { LocalId = 7, ChangeSrc = 2, PurchaseOrderID = 40, Rows = new[] { new { HqItemId = 1, Quantity = 2.0, PurchaseOrderEntryID = 42 } } }));
                 var refundId = HqServer.Read<int>(hq.Post("PostItemRefund", refund));
                 Assert.Equal(refundId, HqServer.Read<int>(hq.Post("PostItemRefund", refund)));
                 Assert.False(hq.Post("PostItemRefund", HqServer.Zip(JsonConvert.SerializeObject(new { LocalId = 8, ChangeSrc = 2 }))).IsSuccessStatusCode);
 
                 using (var db = hq.Data())
                 {
-                    Assert.Equal(receiptId, db.ItemReceiptEntry.Single().ItemReceiptID);
+                    Assert.Equal(new[] { receiptId, 41 }, new[] { db.ItemReceiptEntry.Single().ItemReceiptID, db.ItemReceiptEntry.Single().PurchaseOrderEntryID });
                     Assert.Equal(receiptId, db.HqItemReceiptSync.Single().ItemReceiptHqId);
                     Assert.Equal(refundId, db.ItemRefund.Single().Id);
-                    Assert.Equal(refundId, db.ItemRefundEntry.Single().ItemRefundID);
+                    Assert.Equal(new[] { refundId, 42 }, new[] { db.ItemRefundEntry.Single().ItemRefundID, db.ItemRefundEntry.Single().PurchaseOrderEntryID });
                     Assert.Equal(7, db.HqItemRefundSync.Single().ItemRefundId);
                 }
             }
@@ -220,14 +220,17 @@ namespace Hq.Tests
                         "LL#" + JsonConvert.SerializeObject(new { ChangeSrc = 2, Code = "L1", Name = "Shelf", Id = 9 }),
                         "LI#" + JsonConvert.SerializeObject(new { ChangeSrc = 2, ExternalLocationID = 1, HQItemID = 5, Quantity = quantity, Cost = cost }));
                     Assert.True(HqServer.Read<bool>(hq.Post("PostAllItems", HqServer.Zip(body))));
+                    using (var db = hq.Data())
+                    {
+                        var locationItem = db.HQExternalLocationItem.Single();
+                        Assert.Equal(new object[] { 5, quantity, cost }, new object[] { locationItem.HQItemID, locationItem.Quantity, locationItem.Cost });
+                    }
                 }
 
                 using (var db = hq.Data())
                 {
                     Assert.Equal(9.0, db.HqItem.Single().Quantity);
                     Assert.Equal(new object[] { "Shelf", 9 }, new object[] { db.HQExternalLocation.Single().Name, db.HQExternalLocation.Single().LocalId });
-                    var locationItem = db.HQExternalLocationItem.Single();
-                    Assert.Equal(new object[] { 5, 9.0, 3.5m }, new object[] { locationItem.HQItemID, locationItem.Quantity, locationItem.Cost });
                 }
             }
         }

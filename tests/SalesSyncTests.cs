@@ -51,6 +51,12 @@ namespace Hq.Tests
         {
             using (var hq = new HqServer())
             {
+                // Four posts at once for each of twenty stores: one imports, the others find the store busy, so no batch is stored twice.
+                for (var store = 100; store < 120; store++)
+                    Task.WaitAll(Enumerable.Range(0, 4).Select(_ => Task.Run(() => hq.Post($"PostNewBundleData/{store}/true", HqServer.Zip(Bundle)))).ToArray());
+                using (var data = hq.Data())
+                    Assert.Equal(40, data.HqBatch.Count());
+
                 using (var data = hq.Data())
                 {
                     // Holding the database's write lock keeps the import, and so the busy flag, waiting.

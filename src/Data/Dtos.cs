@@ -62,6 +62,7 @@ namespace Dallerel.Models.Dto.Hq
         public double Quantity { get; set; }
         public decimal ItemReceiptCost { get; set; }
         public decimal ItemNewPrice { get; set; }
+        public int PurchaseOrderEntryID { get; set; }
         public int SupplierListID { get; set; }
         public Guid SyncGUID { get; set; }
         public long? CreationDBTimeStamp { get; set; }
@@ -95,6 +96,7 @@ namespace Dallerel.Models.Dto.Hq
         public string ItemDescription { get; set; }
         public double Quantity { get; set; }
         public decimal ItemRefundCost { get; set; }
+        public int PurchaseOrderEntryID { get; set; }
         public int SupplierListID { get; set; }
         public Guid SyncGUID { get; set; }
         public long? CreationDBTimeStamp { get; set; }
