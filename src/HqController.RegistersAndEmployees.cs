@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Web.Http;
-using Gurock.SmartInspect;
 using Dallerel.Helper.HelperClasses;
 using Dallerel.Helper.Setting;
 using Dallerel.Models.Dto.Hq;
@@ -37,12 +36,12 @@ namespace SeldaVia.Hq.Controllers
                     throw new UnauthorizedAccessException("#Pos.General.AccessManagerView#\r\nاگر به تازگی تغییر داده اید مجددا وارد شوید");
                 }
 
-                string dto = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
-                List<HqRegister> regList = JsonConvert.DeserializeObject<List<HqRegister>>(dto);
+                string json = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
+                List<HqRegister> regList = JsonConvert.DeserializeObject<List<HqRegister>>(json);
                 foreach (var reg in regList)
                 {
-                    var getStoreNumber = _dataContext.HqRegister.Where(x => x.ChangeSrc == storeNumber && x.Number == reg.Number);
-                    if (!getStoreNumber.Any())
+                    var existRegister = _dataContext.HqRegister.Where(x => x.ChangeSrc == storeNumber && x.Number == reg.Number);
+                    if (!existRegister.Any())
                     {
                         var ch = new HqRegister
                         {
@@ -72,7 +71,7 @@ namespace SeldaVia.Hq.Controllers
                     }
                     else
                     {
-                        var ch = getStoreNumber.First();
+                        var ch = existRegister.First();
                         ch.Number = reg.Number;
                         ch.ChangeSrc = storeNumber;
                         ch.AudioLevel = reg.AudioLevel;
@@ -101,7 +100,7 @@ namespace SeldaVia.Hq.Controllers
             catch (Exception e)
             {
                 if (SettingHelper.SettingModel.ShowClientRequestLogOnServer)
-                    ((Session)LogHelper.Instance.GetSmartSession("HqController")).LogException("PostAllHqRegisterList", e);
+                    LogHelper.Instance.GetSmartSession("HqController").LogException("PostAllHqRegisterList", e);
                 throw;
             }
         }
@@ -115,12 +114,12 @@ namespace SeldaVia.Hq.Controllers
         {
             try
             {
-                string dto = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
-                List<HqFranchiseRegister> regList = JsonConvert.DeserializeObject<List<HqFranchiseRegister>>(dto);
+                string json = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
+                List<HqFranchiseRegister> regList = JsonConvert.DeserializeObject<List<HqFranchiseRegister>>(json);
                 foreach (var reg in regList)
                 {
-                    var getStoreNumber = _dataContext.HqFranchiseRegister.Where(x => x.ChangeSrc == storeNumber && x.Number == reg.Number);
-                    if (!getStoreNumber.Any())
+                    var existRegister = _dataContext.HqFranchiseRegister.Where(x => x.ChangeSrc == storeNumber && x.Number == reg.Number);
+                    if (!existRegister.Any())
                     {
                         var ch = new HqFranchiseRegister
                         {
@@ -150,7 +149,7 @@ namespace SeldaVia.Hq.Controllers
                     }
                     else
                     {
-                        var ch = getStoreNumber.First();
+                        var ch = existRegister.First();
                         ch.Number = reg.Number;
                         ch.ChangeSrc = storeNumber;
                         ch.AudioLevel = reg.AudioLevel;
@@ -179,7 +178,7 @@ namespace SeldaVia.Hq.Controllers
             catch (Exception e)
             {
                 if (SettingHelper.SettingModel.ShowClientRequestLogOnServer)
-                    ((Session)LogHelper.Instance.GetSmartSession("HqController")).LogException("PostAllHqFranchiseRegisterList", e);
+                    LogHelper.Instance.GetSmartSession("HqController").LogException("PostAllHqFranchiseRegisterList", e);
                 throw;
             }
         }
@@ -208,7 +207,7 @@ namespace SeldaVia.Hq.Controllers
             catch (Exception e)
             {
                 if (SettingHelper.SettingModel.ShowClientRequestLogOnServer)
-                    ((Session)LogHelper.Instance.GetSmartSession("HqController")).LogException("GetHqItemInformation", e);
+                    LogHelper.Instance.GetSmartSession("HqController").LogException("GetHqItemInformation", e);
                 throw;
             }
         }
@@ -227,8 +226,8 @@ namespace SeldaVia.Hq.Controllers
                 {
                     throw new UnauthorizedAccessException("#Pos.Item.Create#\r\nاگر به تازگی تغییر داده اید مجددا وارد شوید");
                 }
-                var b64 = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
-                var stringReader = new StringReader(b64);
+                var json = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
+                var stringReader = new StringReader(json);
                 var responseDictionary = new Dictionary<int, int>();
                 string row;
                 do
@@ -258,11 +257,6 @@ namespace SeldaVia.Hq.Controllers
                             CustomText4 = customer.CustomText4,
                             CustomText5 = customer.CustomText5
                         };
-                        insertModel.CustomNumber1 = customer.CustomNumber1;
-                        insertModel.CustomNumber2 = customer.CustomNumber2;
-                        insertModel.CustomNumber3 = customer.CustomNumber3;
-                        insertModel.CustomNumber4 = customer.CustomNumber4;
-                        insertModel.CustomNumber5 = customer.CustomNumber5;
                         insertModel.CustomDate1 = customer.CustomDate1;
                         insertModel.CustomDate2 = customer.CustomDate2;
                         insertModel.CustomDate3 = customer.CustomDate3;
@@ -321,7 +315,7 @@ namespace SeldaVia.Hq.Controllers
             catch (Exception e)
             {
                 if (SettingHelper.SettingModel.ShowClientRequestLogOnServer)
-                    ((Session)LogHelper.Instance.GetSmartSession("HqController")).LogException("PostAllGlobalCustomerList", e);
+                    LogHelper.Instance.GetSmartSession("HqController").LogException("PostAllGlobalCustomerList", e);
                 throw;
             }
         }
@@ -336,16 +330,16 @@ namespace SeldaVia.Hq.Controllers
         {
             try
             {
-                var dto = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
-                ((Session)LogHelper.Instance.GetSmartSession("HqHelper")).LogMessage($"Batch Bundle Received Successfully from store:{storeNumber} which ownership:{isOwner}");
+                var json = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
+                LogHelper.Instance.GetSmartSession("HqHelper").LogMessage($"Batch Bundle Received Successfully from store:{storeNumber} which ownership:{isOwner}");
                 if (isOwner)
                 {
-                    var data = JsonConvert.DeserializeObject<HqBatchBundleData>(dto);
+                    var data = JsonConvert.DeserializeObject<HqBatchBundleData>(json);
                     HqHelper.OwnerPostBatchBundleData(_dataContext, _mapper, storeNumber, data);
                 }
                 else
                 {
-                    var data = JsonConvert.DeserializeObject<HqFranchiseBatchBundleData>(dto);
+                    var data = JsonConvert.DeserializeObject<HqFranchiseBatchBundleData>(json);
                     HqHelper.FranchisePostBatchBundleData(_dataContext, _mapper, storeNumber, data);
                 }
                 return true;
@@ -353,7 +347,7 @@ namespace SeldaVia.Hq.Controllers
             catch (Exception e)
             {
                 if (SettingHelper.SettingModel.ShowClientRequestLogOnServer)
-                    ((Session)LogHelper.Instance.GetSmartSession("HqController")).LogException("PostBatchBundleData", e);
+                    LogHelper.Instance.GetSmartSession("HqController").LogException("PostBatchBundleData", e);
                 throw;
             }
         }
@@ -371,12 +365,12 @@ namespace SeldaVia.Hq.Controllers
         {
             try
             {
-                var dto = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
-                var employeeList = JsonConvert.DeserializeObject<List<HqEmployee>>(dto);
+                var json = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
+                var employeeList = JsonConvert.DeserializeObject<List<HqEmployee>>(json);
                 foreach (var emp in employeeList)
                 {
-                    var getStoreNumber = _dataContext.HqEmployee.Where(x => x.ChangeSrc == storeNumber && x.Number == emp.Number);
-                    if (!getStoreNumber.Any())
+                    var existEmployee = _dataContext.HqEmployee.Where(x => x.ChangeSrc == storeNumber && x.Number == emp.Number);
+                    if (!existEmployee.Any())
                     {
                         var ch = new HqEmployee
                         {
@@ -392,7 +386,7 @@ namespace SeldaVia.Hq.Controllers
                     }
                     else
                     {
-                        var ch = getStoreNumber.First();
+                        var ch = existEmployee.First();
                         ch.Number = emp.Number;
                         ch.ChangeSrc = storeNumber;
                         ch.CreationDBTimeStamp = emp.CreationDBTimeStamp;
@@ -407,7 +401,7 @@ namespace SeldaVia.Hq.Controllers
             catch (Exception e)
             {
                 if (SettingHelper.SettingModel.ShowClientRequestLogOnServer)
-                    ((Session)LogHelper.Instance.GetSmartSession("HqController")).LogException("PostAllHqEmployeeList", e);
+                    LogHelper.Instance.GetSmartSession("HqController").LogException("PostAllHqEmployeeList", e);
                 throw;
             }
         }
@@ -421,12 +415,12 @@ namespace SeldaVia.Hq.Controllers
         {
             try
             {
-                var dto = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
-                var employeeList = JsonConvert.DeserializeObject<List<HqFranchiseEmployee>>(dto);
+                var json = CompressHelper.UnzipFromBase64(request.Content.ReadAsStringAsync().Result);
+                var employeeList = JsonConvert.DeserializeObject<List<HqFranchiseEmployee>>(json);
                 foreach (var emp in employeeList)
                 {
-                    var getStoreNumber = _dataContext.HqFranchiseEmployee.Where(x => x.ChangeSrc == storeNumber && x.Number == emp.Number);
-                    if (!getStoreNumber.Any())
+                    var existEmployee = _dataContext.HqFranchiseEmployee.Where(x => x.ChangeSrc == storeNumber && x.Number == emp.Number);
+                    if (!existEmployee.Any())
                     {
                         var ch = new HqFranchiseEmployee
                         {
@@ -442,7 +436,7 @@ namespace SeldaVia.Hq.Controllers
                     }
                     else
                     {
-                        var ch = getStoreNumber.First();
+                        var ch = existEmployee.First();
                         ch.Number = emp.Number;
                         ch.ChangeSrc = storeNumber;
                         ch.CreationDBTimeStamp = emp.CreationDBTimeStamp;
@@ -457,7 +451,7 @@ namespace SeldaVia.Hq.Controllers
             catch (Exception e)
             {
                 if (SettingHelper.SettingModel.ShowClientRequestLogOnServer)
-                    ((Session)LogHelper.Instance.GetSmartSession("HqController")).LogException("PostAllHqFranchiseEmployeeList", e);
+                    LogHelper.Instance.GetSmartSession("HqController").LogException("PostAllHqFranchiseEmployeeList", e);
                 throw;
             }
         }
@@ -481,7 +475,7 @@ namespace SeldaVia.Hq.Controllers
             catch (Exception e)
             {
                 if (SettingHelper.SettingModel.ShowClientRequestLogOnServer)
-                    ((Session)LogHelper.Instance.GetSmartSession("HqController")).LogException("RemoveDuplicateFranchiseItemList", e);
+                    LogHelper.Instance.GetSmartSession("HqController").LogException("RemoveDuplicateFranchiseItemList", e);
                 throw;
             }
         }
