@@ -144,7 +144,7 @@ namespace SeldaVia.Hq.Controllers
             try
             {
                 _dataContext.ExecuteCommand("delete from TelegramRequest where ExecuteDate< DateAdd(day,-7,GetDate())");
-                var item = _dataContext.ExecuteQuery(typeof(HqRequestDto), @"SELECT TOP(100)
+                var requests = _dataContext.ExecuteQuery(typeof(HqRequestDto), @"SELECT TOP(100)
     x.Id,
     x.FromChatId,
     x.ToChatId,
@@ -205,7 +205,7 @@ WHERE
 ORDER BY
     x.Id DESC;"); 
 
-                return CompressHelper.ZipToBase64(JsonConvert.SerializeObject(item.Cast<HqRequestDto>().ToList(), new JsonSerializerSettings { PreserveReferencesHandling = PreserveReferencesHandling.None }));
+                return CompressHelper.ZipToBase64(JsonConvert.SerializeObject(requests.Cast<HqRequestDto>().ToList(), new JsonSerializerSettings { PreserveReferencesHandling = PreserveReferencesHandling.None }));
             }
             catch (Exception e)
             {
@@ -258,7 +258,7 @@ ORDER BY
         {
             try
             {
-                int radomInt = SecureRandomNext(1000, 9999);
+                int randomInt = SecureRandomNext(1000, 9999);
                 var obj = new TelegramToken
                 {
                     BatchId = body.BatchNumber,
@@ -266,7 +266,7 @@ ORDER BY
                     EmployeeId = body.EmployeeId,
                     ExpireDate = DateTime.Now.AddMinutes(5),
                     IsAdminToken = body.IsAdmin,
-                    TokenKey = $"#{radomInt}#"
+                    TokenKey = $"#{randomInt}#"
                 };
                 _dataContext.TelegramToken.InsertOnSubmit(obj);
                 _dataContext.SubmitChanges(ConflictMode.ContinueOnConflict);
@@ -300,9 +300,9 @@ ORDER BY
                 var obj = _dataContext.TelegramRequest.Where(x => x.Id == id);
                 if (!obj.Any())
                     throw new Dallerel.Models.Exceptions.NotFoundException($"دستور با شناسه {id} یافت نشد");
-                var tlmrequest = obj.First();
-                tlmrequest.Response = "";
-                tlmrequest.ResponseCode = "";
+                var telegramRequest = obj.First();
+                telegramRequest.Response = "";
+                telegramRequest.ResponseCode = "";
 
                 _dataContext.SubmitChanges(ConflictMode.ContinueOnConflict);
                 return true;
@@ -335,7 +335,7 @@ ORDER BY
         {
             try
             {
-                int radomInt = SecureRandomNext(1000, 9999);
+                int randomInt = SecureRandomNext(1000, 9999);
                 var obj = new TelegramToken
                 {
                     BatchId = body.BatchNumber,
@@ -343,7 +343,7 @@ ORDER BY
                     EmployeeId = body.EmployeeId,
                     ExpireDate = DateTime.Now.AddMinutes(5),
                     IsAdminToken = body.IsAdmin,
-                    TokenKey = $"#{radomInt}#"
+                    TokenKey = $"#{randomInt}#"
                 };
                 _dataContext.TelegramToken.InsertOnSubmit(obj);
                 _dataContext.SubmitChanges(ConflictMode.ContinueOnConflict);
@@ -396,11 +396,10 @@ ORDER BY
         {
             try
             {
-                int employeeId;
                 var employeeIdClaim = ((ClaimsIdentity)User.Identity).FindFirst("EmployeeId");
                 if (employeeIdClaim == null)
                     throw new Exception("شناسه کاربری یافت نشد");
-                employeeId = Convert.ToInt32(employeeIdClaim.Value);
+                var employeeId = Convert.ToInt32(employeeIdClaim.Value);
                 Dallerel.EltarelLoggerCore.LogHelper.Instance.GetSmartSession("BasicAuthenticationHandler").LogInt("EmployeeId", employeeId);
                 
                 return EltarelHq.Helper.HqRequestHelper.SendItemsToBranches(this._dataContext, employeeId, body.Items, body.Branches, body.IsBaseOnPriceAnnoucement, body.AllStores);
