@@ -132,10 +132,10 @@ namespace SeldaVia.Hq.Controllers
                             break;
                         case "LL":
                             var loc = Newtonsoft.Json.JsonConvert.DeserializeObject<HQExternalLocation>(line.Substring(3));
-                            var existLin = _dataContext.HQExternalLocation.Where(x => x.ChangeSrc == loc.ChangeSrc && x.Code == loc.Code);
-                            if (existLin.Any())
+                            var existLocation = _dataContext.HQExternalLocation.Where(x => x.ChangeSrc == loc.ChangeSrc && x.Code == loc.Code);
+                            if (existLocation.Any())
                             {
-                                var existItem = existLin.First();
+                                var existItem = existLocation.First();
                                 existItem.Description = loc.Description;
                                 existItem.CreationDBTimeStamp = loc.CreationDBTimeStamp;
                                 existItem.SyncGUID = loc.SyncGUID;
@@ -152,7 +152,7 @@ namespace SeldaVia.Hq.Controllers
                             }
                             else
                             {
-                                var newhqitm = new HQExternalLocation
+                                var newLocation = new HQExternalLocation
                                 {
                                     Code = loc.Code,
                                     Description = loc.Description,
@@ -170,7 +170,7 @@ namespace SeldaVia.Hq.Controllers
                                     LastUpdated = loc.LastUpdated,
                                     LocalId = loc.Id,
                                 };
-                                _dataContext.HQExternalLocation.InsertOnSubmit(newhqitm);
+                                _dataContext.HQExternalLocation.InsertOnSubmit(newLocation);
                             }
                             _dataContext.SubmitChanges(System.Data.Linq.ConflictMode.ContinueOnConflict);
                             break;
@@ -187,7 +187,6 @@ namespace SeldaVia.Hq.Controllers
                                 existItem.CreationDBTimeStamp = hqExternalLocationItem.CreationDBTimeStamp;
                                 existItem.Price = hqExternalLocationItem.Price;
                                 existItem.Quantity = hqExternalLocationItem.Quantity;
-                                existItem.Cost = hqExternalLocationItem.Cost;
                                 existItem.LastSold = hqExternalLocationItem.LastSold;
                                 existItem.LastCounted = hqExternalLocationItem.LastCounted;
                                 existItem.LastUpdated = hqExternalLocationItem.LastUpdated;
@@ -206,7 +205,6 @@ namespace SeldaVia.Hq.Controllers
                                         , Price = hqExternalLocationItem.Price
                                         , Quantity = hqExternalLocationItem.Quantity
                                 };
-                                newLocationItem.Cost = hqExternalLocationItem.Cost;
                                 newLocationItem.LastSold = hqExternalLocationItem.LastSold;
                                 newLocationItem.LastCounted = hqExternalLocationItem.LastCounted;
                                 newLocationItem.LastUpdated = hqExternalLocationItem.LastUpdated;
