@@ -277,20 +277,20 @@ namespace SeldaVia.Hq.Controllers
                     LogHelper.Instance.GetSmartSession("HqController").LogMessage($"در حال یافتن بچ های ارسال نشده یا تایید نشده شعبه {postRequestObject.StoreNumber}");
                     // A null DataApproved counts as not approved, so such batches remain in the
                     // returned list.
-                    var p = _dataContext.HqBatch.Where(x => x.ChangeSrc == postRequestObject.StoreNumber && x.DataApproved != null && x.DataApproved.Value).Select(x => x.LocalBatchNumber);
+                    var approvedBatches = _dataContext.HqBatch.Where(x => x.ChangeSrc == postRequestObject.StoreNumber && x.DataApproved != null && x.DataApproved.Value).Select(x => x.LocalBatchNumber);
 
                     // Except also removes duplicates. For example, a list of 5, 5, 6, 7 with batch
                     // 6 approved returns 5, 7.
-                    var result = postRequestObject.BatchList.Except(p).ToList();
+                    var result = postRequestObject.BatchList.Except(approvedBatches).ToList();
                     LogHelper.Instance.GetSmartSession("HqController").LogMessage($"اتمام یافتن بچ های ارسال نشده یا تایید نشده شعبه {postRequestObject.StoreNumber}");
                     return result;
                 }
                 else
                 {
                     LogHelper.Instance.GetSmartSession("HqController").LogMessage($"در حال یافتن بچ های ارسال نشده یا تایید نشده نمایندگی {postRequestObject.StoreNumber}");
-                    var p = _dataContext.HqFranchiseBatch.Where(x => x.ChangeSrc == postRequestObject.StoreNumber && x.DataApproved != null && x.DataApproved.Value).Select(x => x.LocalBatchNumber);
+                    var approvedBatches = _dataContext.HqFranchiseBatch.Where(x => x.ChangeSrc == postRequestObject.StoreNumber && x.DataApproved != null && x.DataApproved.Value).Select(x => x.LocalBatchNumber);
 
-                    var result = postRequestObject.BatchList.Except(p).ToList();
+                    var result = postRequestObject.BatchList.Except(approvedBatches).ToList();
                     LogHelper.Instance.GetSmartSession("HqController").LogMessage($"اتمام یافتن بچ های ارسال نشده یا تایید نشده نمایندگی {postRequestObject.StoreNumber}");
                     return result;
                 }
@@ -314,11 +314,9 @@ namespace SeldaVia.Hq.Controllers
             {
                 // Loads the whole Item table into memory and returns it as one compressed payload.
                 // The response grows with the catalog.
-                var localBatchNumber = _dataContext.Item.Select(x => x).ToList();
+                var items = _dataContext.Item.ToList();
 
-                var result = CompressHelper.ZipToBase64(JsonConvert.SerializeObject(localBatchNumber));
-
-                return result;
+                return CompressHelper.ZipToBase64(JsonConvert.SerializeObject(items));
             }
             catch (Exception ex)
             {
