@@ -42,34 +42,34 @@ namespace SeldaVia.Hq.Controllers
 
 
                 // .Result blocks this thread until the whole body has been read.
-                var items2 = request.Content.ReadAsStringAsync().Result;
+                var requestString = request.Content.ReadAsStringAsync().Result;
                 // The body is a base64 string of zipped text. The reply is packed the same way.
-                items2 = CompressHelper.UnzipFromBase64(items2);
+                requestString = CompressHelper.UnzipFromBase64(requestString);
                 // The timeout is in seconds, so 20 * 60 = 1200 seconds (20 minutes), for large
                 // batches handled one row at a time.
                 _dataContext.CommandTimeout = 20 * 60;
-                var dicsionary = new Dictionary<string, int>();
+                var successList = new Dictionary<string, int>();
                 LogHelper.Instance.GetSmartSession("HqHelper").LogMessage($"Orphan Items Received Successfully from store:{storeNumber} which ownership:{isOwner}");
 
 
-                var newReader = new StringReader(items2);
-                string itemExi;
+                var reader = new StringReader(requestString);
+                string line;
                 // Each line of the unzipped body is one JSON item. The continue jumps to the while
                 // test, so a blank line ends the whole batch there, while a line of "[]" is
                 // skipped and reading goes on.
                 do
                 {
-                    itemExi = newReader.ReadLine();
-                    if (string.IsNullOrEmpty(itemExi) || itemExi == "[]")
+                    line = reader.ReadLine();
+                    if (string.IsNullOrEmpty(line) || line == "[]")
                         continue;
-                    var hqitm = JsonConvert.DeserializeObject<EltarelHqItem>(itemExi);
+                    var hqitm = JsonConvert.DeserializeObject<EltarelHqItem>(line);
                     if (isOwner)
                     {
                         // The three unioned selects find an existing item whose lookup code,
                         // barcode or alias equals the incoming ItemLookupCode. The barcode branch
                         // skips rows whose barcode equals their lookup code, so such a row is not
                         // returned twice. Only the first match's Id is used.
-                        var itemin = _dataContext.ExecuteQuery(typeof(ItemDto),
+                        var foundItems = _dataContext.ExecuteQuery(typeof(ItemDto),
                         #region Sql
 
                                         @"--------- ItemLookupCode
@@ -144,7 +144,7 @@ from dbo.Item i1
 	Where A.Alias={0}", hqitm.ItemLookupCode
                         #endregion
                         );
-                        var items = itemin.Cast<ItemDto>().ToList();
+                        var items = foundItems.Cast<ItemDto>().ToList();
                         if (items.Any())
                         {
                             // A match reuses the existing central item. Nothing is inserted or
@@ -154,7 +154,7 @@ from dbo.Item i1
                             // one batch. The outer catch logs and rethrows it, so the whole
                             // request fails, although rows already submitted for earlier lines
                             // stay saved.
-                            dicsionary.Add(hqitm.ItemLookupCode, hqitm.HqId);
+                            successList.Add(hqitm.ItemLookupCode, hqitm.HqId);
                         }
                         else
                         {
@@ -243,7 +243,7 @@ from dbo.Item i1
                             // in once the row is saved. The dictionary, ItemAdditional and
                             // ItemChartItems rows all need that key.
                             _dataContext.SubmitChanges(ConflictMode.ContinueOnConflict);
-                            dicsionary.Add(hqitm.ItemLookupCode, item.Id);
+                            successList.Add(hqitm.ItemLookupCode, item.Id);
                             var additional = new ItemAdditional
                             {
                                 ItemId = item.Id,
@@ -306,14 +306,14 @@ from dbo.Item i1
                                                     .Where(h => h.i.ItemLookupCode == hqitm.ItemLookupCode).Select(h => h.i);
                                                 if (!sameVertical.Any())
                                                 {
-                                                    var itCh = new ItemChartItems()
+                                                    var chartItem = new ItemChartItems()
                                                     {
                                                         CreationDBTimeStamp = _dataContext.UfnGetNextDBTS(),
                                                         ItemId = item.Id,
                                                         SyncGUID = Guid.NewGuid(),
                                                         ChartId = chart.First().Id
                                                     };
-                                                    _dataContext.ItemChartItems.InsertOnSubmit(itCh);
+                                                    _dataContext.ItemChartItems.InsertOnSubmit(chartItem);
                                                     _dataContext.SubmitChanges(ConflictMode.ContinueOnConflict);
                                                 }
                                             }
@@ -322,27 +322,27 @@ from dbo.Item i1
                                         {
 
                                             var parentChart = _dataContext.ItemChart.Where(x => x.Code == leaf.ParentCode);
-                                            ItemChart parenStuff = null;
+                                            ItemChart parent = null;
                                             // If no parent with ParentCode exists yet, the node is
                                             // saved as a root with a null ParentId.
                                             if (parentChart.Any())
                                             {
-                                                parenStuff = parentChart.First();
+                                                parent = parentChart.First();
                                             }
 
-                                            var c = new ItemChart()
+                                            var newChart = new ItemChart()
                                             {
                                                 CreationDBTimeStamp = _dataContext.UfnGetNextDBTS(),
                                                 SyncGUID = Guid.NewGuid(),
                                                 Code = leaf.Code,
                                                 ImageFile = 0,
                                                 ItemDescription = leaf.ItemDescription,
-                                                ParentId = parenStuff?.Id,
+                                                ParentId = parent?.Id,
                                                 RelatedCatId = null,
                                                 RelatedDepId = null
                                             };
-                                            _dataContext.ItemChart.InsertOnSubmit(c);
-                                            // Submit now so c.Id is set before it is used as
+                                            _dataContext.ItemChart.InsertOnSubmit(newChart);
+                                            // Submit now so newChart.Id is set before it is used as
                                             // ChartId, and so later nodes in this loop can find
                                             // this code as their parent.
                                             _dataContext.SubmitChanges(ConflictMode.ContinueOnConflict);
@@ -354,14 +354,14 @@ from dbo.Item i1
 
                                                 if (!sameVertical.Any())
                                                 {
-                                                    var itCh = new ItemChartItems()
+                                                    var chartItem = new ItemChartItems()
                                                     {
                                                         CreationDBTimeStamp = _dataContext.UfnGetNextDBTS(),
                                                         ItemId = item.Id,
                                                         SyncGUID = Guid.NewGuid(),
-                                                        ChartId = c.Id
+                                                        ChartId = newChart.Id
                                                     };
-                                                    _dataContext.ItemChartItems.InsertOnSubmit(itCh);
+                                                    _dataContext.ItemChartItems.InsertOnSubmit(chartItem);
                                                     _dataContext.SubmitChanges(ConflictMode.ContinueOnConflict);
                                                 }
                                             }
@@ -492,7 +492,7 @@ from dbo.Item i1
                             _dataContext.SubmitChanges(ConflictMode.ContinueOnConflict);
                             // The returned Id for franchise items is the HqFranchiseItem key, not
                             // an Item key.
-                            dicsionary.Add(hqitm.ItemLookupCode, item.Id);
+                            successList.Add(hqitm.ItemLookupCode, item.Id);
                         }
                         else
                         {
@@ -587,22 +587,19 @@ from dbo.Item i1
                             // Submitting fills item.Id, which is then returned for this lookup
                             // code.
                             _dataContext.SubmitChanges(ConflictMode.ContinueOnConflict);
-                            dicsionary.Add(hqitm.ItemLookupCode, item.Id);
+                            successList.Add(hqitm.ItemLookupCode, item.Id);
 
                         }
                     }
-                } while (!string.IsNullOrEmpty(itemExi));
+                } while (!string.IsNullOrEmpty(line));
 
                 LogHelper.Instance.GetSmartSession("HqHelper").LogMessage("Reporting Problems On Server");
                 LogHelper.Instance.GetSmartSession("HqHelper").LogMessage("Returning Result");
                 // ProblemList is always empty. Only SuccessList, mapping lookup code to central
                 // ID, carries results.
-                var orphanResultDto = new OrphanItemsResultDto { ProblemList = new List<EltarelHqItem>(), SuccessList = dicsionary };
+                var orphanResultDto = new OrphanItemsResultDto { ProblemList = new List<EltarelHqItem>(), SuccessList = successList };
 
-                var retString = JsonConvert.SerializeObject(orphanResultDto);
-                retString = CompressHelper.ZipToBase64(retString);
-
-                return retString;
+                return CompressHelper.ZipToBase64(JsonConvert.SerializeObject(orphanResultDto));
             }
             catch (Exception ex)
             {
